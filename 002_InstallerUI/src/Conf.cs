@@ -77,10 +77,9 @@ namespace InstallerUI
       }
 
       /// <summary>
-      /// True when the current value equals the default, despite the name; a null default throws
-      /// here.
+      /// True when the current value differs from the default; a null default throws here.
       /// </summary>
-      public bool IsCustom { get { return _default.Equals(_current); } }
+      public bool IsCustom { get { return !_default.Equals(_current); } }
       public bool IsLocked { get; private set; }
       public T Value { get { return _current; } }
 
