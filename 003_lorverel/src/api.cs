@@ -38,9 +38,14 @@ namespace RallaTra.Sdk.Core
       pos_left = left;
     }
 
+    static string choice_path(string id)
+    {
+      return data_path("choice_" + id);
+    }
+
     static int read_choice(string id)
     {
-      string path = data_path("choice_" + id);
+      string path = choice_path(id);
       return File.Exists(path) ? int.Parse(File.ReadAllText(path)) : 0;
     }
 
@@ -48,7 +53,7 @@ namespace RallaTra.Sdk.Core
     public static int choice
     {
       get { return read_choice(appid); }
-      set { File.WriteAllText(data_path("choice_" + appid), value.ToString()); }
+      set { File.WriteAllText(choice_path(appid), value.ToString()); }
     }
 
     public static string uuid
