@@ -13,7 +13,7 @@ namespace lorverel
   /// </summary>
   public class NativeApi
   {
-    static Assembly lorverel_int_a, util_a, newtonsoft_a;
+    static Assembly lorverel_int_a;
     static bool test_mode_b;
     static bool skip_consent_b;
     /// <summary>
@@ -23,8 +23,7 @@ namespace lorverel
     /// </summary>
     static Assembly resolve_handler(Object Sender, ResolveEventArgs args)
     {
-      char[] delimit = { ',' };
-      if (args.Name.Split(delimit)[0].CompareTo("lorverel_int") == 0) return lorverel_int_a;
+      if (args.Name.Split(',')[0].CompareTo("lorverel_int") == 0) return lorverel_int_a;
       else return null;
     }
 
@@ -94,7 +93,7 @@ namespace lorverel
     {
       log_api_call("init_ui"        );
 
-      RallaTra.Sdk.Core.api.init_ui(new string(appid));
+      api.init_ui(new string(appid));
     }
     static public void init_ui(string appid)
     {
@@ -179,7 +178,7 @@ namespace lorverel
       api.dlg_pos_type = dlg_pos_type;
     }
 
-    static public void set_dlg_pos_int( /* double */ Double top, /* double */ Double left)
+    static public void set_dlg_pos_int(Double top, Double left)
     {
       log_api_call("set_dlg_pos_int"        );
 
@@ -436,7 +435,7 @@ namespace lorverel
       api.choice = 0;
     }
 
-    static public void fix_service_status()  /* void */
+    static public void fix_service_status()
     {
       log_api_call("fix_service_status"        );
 
@@ -450,31 +449,31 @@ namespace lorverel
     {
       log_api_call("set_service_auto_start"        );
 
-      api.SetServiceAutoStart(enable == 0 ? false : true);
+      api.SetServiceAutoStart(enable != 0);
     }
 
-    static public void stop_service()  /* void */
+    static public void stop_service()
     {
       log_api_call("stop_service"        );
 
       api.StopService();
     }
 
-    static public void pause()  /* void */
+    static public void pause()
     {
       log_api_call("pause"        );
 
       api.Pause();
     }
 
-    static public void resume()  /* void */
+    static public void resume()
     {
       log_api_call("resume"        );
 
       api.Resume();
     }
 
-    static public void start_service()  /* void */
+    static public void start_service()
     {
       log_api_call("start_service"        );
 
@@ -505,8 +504,7 @@ namespace lorverel
     {
       log_api_call("get_bw_int"        );
 
-      IntPtr bw = Marshal.StringToHGlobalAnsi(api.get_bw(raw_bw == 0 ? false : true));
-      return (sbyte*)bw.ToPointer();
+      return (sbyte*)Marshal.StringToHGlobalAnsi(api.get_bw(raw_bw != 0));
     }
 
     /// <summary>
@@ -516,8 +514,7 @@ namespace lorverel
     {
       log_api_call("get_uuid"        );
 
-      IntPtr uuid = Marshal.StringToHGlobalAnsi(api.uuid);
-      return (sbyte*)uuid.ToPointer();
+      return (sbyte*)Marshal.StringToHGlobalAnsi(api.uuid);
     }
   }
 }
