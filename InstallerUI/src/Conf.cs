@@ -24,8 +24,7 @@ namespace InstallerUI
           // Only this branch sets RawUUID and the GeneratedUUID flag; when the ID comes from the
           // file both keep their prior values.
           GeneratedUUID.Set(true);
-          Guid id = Guid.NewGuid();
-          RawUUID = Util.bin_to_hex(id.ToByteArray());
+          RawUUID = Util.bin_to_hex(Guid.NewGuid().ToByteArray());
           s_uuid = "sdk-win-" + RawUUID;
           return s_uuid;
         }
